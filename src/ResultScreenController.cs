@@ -14,6 +14,13 @@ using VoxelBusters.NativePlugins.GameServices;
 
 public class ResultScreenController : MonoBehaviour
 {
+	public enum MachineSounds
+	{
+		MachineLeverPull,
+		MachinePreparingPrize,
+		MachineCapsuleOut
+	}
+
 	public GameObject ResultScreenCanvas;
 
 	public Text txt_coins;
@@ -1007,7 +1014,7 @@ public class ResultScreenController : MonoBehaviour
 			if (firstInstall == 1)
 			{
 				PlayerPrefs.SetInt("FIRST_INSTALL", 0);
-				_musicGame.SetMusic(value: true);
+				_musicGame.SetMusic(activate: true);
 				StartCoroutine(VolumeUp());
 			}
 			popUpChange.font = fontManager.CurrentFont;
