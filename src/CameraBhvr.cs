@@ -91,7 +91,7 @@ public class CameraBhvr : MonoBehaviour {
 			curIncX += incX;	
 			curIncY += incY;	
 
-			if(curIncX >= xOffset)	
+			if(curIncX <= xOffset)	
 				isInRightPos = true;	
 			
 			isCheckTime=false;	

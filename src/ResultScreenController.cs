@@ -398,6 +398,7 @@ public class ResultScreenController : MonoBehaviour
 			DateTime now = DateTime.Now;
 			now = now.AddDays(2.0);
 			PlayerPrefs.SetString("TIMED_RATE_NEXT", now.ToString("yyyyMMddHHmmss"));
+			PlayerPrefs.SetString("TIMED_RATE_ONETIME", now.ToString("yyyyMMddHHmmss"));
 			_musicGame = GameObject.Find("MusicGame").GetComponent<MusicGame>();
 			mainTitle.HidePanel();
 			typeGift = 2;

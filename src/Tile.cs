@@ -84,7 +84,6 @@ public class Tile : MonoBehaviour {
         getFallingDecs();
     }
     void getFallingDecs(){
-        Scenario.obj = null;//for error
         if(Scenario.obj == null)
             return;
 

@@ -168,6 +168,8 @@ namespace EpicTranslateTool
         
 		public void AddTranslation(CultureInfo ci, string key, string value)
         {
+			AddSupportedLanguage(ci);
+			this.dict[ci][key] = value;
         }
         
 		/// <summary>
