@@ -498,9 +498,9 @@ public static class Scenes
         select.characterPanel = Panel("CharactersContent", characters.transform).GetComponent<RectTransform>();
         select.characterCenter = Panel("CharacterCenter", characters.transform).GetComponent<RectTransform>();
         select.CharacterSelected = Panel("CharacterSelected", characters.transform);
-        select.nameLabel = Label("Name", characters.transform);
+        select.nameLabel = Label("Name", canvas);
         select.descriptionLabel = Label("Description", characters.transform);
-        select.numCharacter = Label("Number", characters.transform);
+        select.numCharacter = Label("Number", canvas);
         select.newCharacter = Panel("New", characters.transform);
         Label("NewText", select.newCharacter.transform, "New character!", true);
         select.PlayBtn = ButtonObject("PlayBtn", characters.transform).GetComponent<Button>();
@@ -534,8 +534,8 @@ public static class Scenes
         select.characterPromo = "Fox";
 
         GameObject collection = Engine.Prefab("Collection", typeof(RectTransform), typeof(Image));
-        Label("Name", collection.transform);
-        Label("Count", collection.transform);
+        Label("CollectionName", collection.transform);
+        Label("CollectionCount", collection.transform);
         UI("Icon", collection.transform, typeof(Image));
         select.CollectionPreb = collection;
         select.CharacterColPreb = Engine.Prefab("CharacterItem", typeof(RectTransform), typeof(Image));
