@@ -439,7 +439,7 @@ public static class Scenes
         results.GlowCoins = Panel("GlowCoins", gift.transform);
         results.GlowCharacter = Panel("GlowCharacter", gift.transform);
         results.Coins = Panel("Coins", gift.transform);
-        results.coinsText = Label("CoinsText", gift.transform).gameObject;
+        results.coinsText = Label("GiftCoins", gift.transform).gameObject;
         results.Bnt_GiftAction = Panel("Bnt_GiftAction", gift.transform);
         Label("CollectText", ButtonObject("Collect", results.Bnt_GiftAction.transform).transform, "Collect", true);
         results.Btn_CharacterAction = ButtonObject("Btn_CharacterAction", gift.transform);

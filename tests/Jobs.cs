@@ -125,7 +125,7 @@ public class Jobs
         Assert.InRange(coins, 10, 20);
         Assert.True(DateTime.ParseExact(PlayerPrefs.GetString("TIMED_REWARD_NEXT_UPDATE"), "yyyyMMddHHmmss", null) > DateTime.Now.AddMinutes(4));
         Press("sptGift", "CallActivation");
-        Assert.Equal(coins.ToString(), Text("CoinsText"));
+        Assert.Equal(coins.ToString(), Text("GiftCoins"));
         Assert.StartsWith("Free gift in\n0H 4M", Text("Time"));
         Press("_ResultScreenController", "AceptNotifications");
         Assert.Equal("Touch the screen", NPBinding.NotificationService.Scheduled.Last().AlertBody);
