@@ -21,6 +21,9 @@ public class Jobs
         string won = Text("Name");
         Assert.Equal(won, PlayerPrefs.GetString("SelectedCharacter"));
         Assert.Equal(0, PlayerPrefs.GetInt("FIRST_INSTALL", 1));
+        Assert.NotNull(Scenario.obj);
+        Assert.NotEqual("", PlayerPrefs.GetString("TIMED_RATE_ONETIME"));
+        Assert.Equal(PlayerPrefs.GetString("TIMED_RATE_NEXT"), PlayerPrefs.GetString("TIMED_RATE_ONETIME"));
 
         Press("_ResultScreenController", "UpdateCharacter", "Gameplay");
         Wait(3);
@@ -219,6 +222,11 @@ public class Jobs
         Assert.Equal("Pilot", Text("Name"));
         Assert.Equal(1 + 4, PlayerPrefs.GetInt("Jobs_UNLOCKED_BLIT_FLAGS_1"));
         Assert.Equal(0, PlayerPrefs.GetInt("Jobs_HIDDEN_BLIT_FLAGS_1"));
+        Press("CharacterSelect", "ButtonShare");
+        Wait(1.1f);
+        Press("CharacterSelect", "ButtonShare");
+        Wait(1.1f);
+        Assert.Equal(10, PlayerPrefs.GetInt("TOTAL_COINS"));
     }
 
     [Fact]

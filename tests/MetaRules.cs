@@ -211,8 +211,8 @@ public class MetaRules
             EpicTranslate translate = label.AddComponent<EpicTranslate>();
             translate.textComponent = label.GetComponent<Text>();
             translate.UseLocalTranslation = true;
-            translate.translationKeys = new List<string> { "es" };
-            translate.translationValues = new List<string> { "Hola local" };
+            translate.translationKeys = new List<string> { "en", "es" };
+            translate.translationValues = new List<string> { "Hello local", "Hola local" };
             label.SetActive(true);
             Assert.Equal(shown, label.GetComponent<Text>().text);
         }

@@ -79,6 +79,21 @@ public class RunRules
     }
 
     [Fact]
+    public void TheCameraEasesIntoItsOffsetStepByStep()
+    {
+        Returning();
+        StartRun();
+        var offsets = new List<float>();
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.Frame();
+            float x = (float)System.Math.Round(CameraBhvr.obj.transform.localPosition.x - Hero.obj.transform.localPosition.x, 2);
+            if (offsets.Count == 0 || offsets.Last() != x) offsets.Add(x);
+        }
+        Assert.Equal(new[] { -0.31f, -0.62f, -0.93f, -1.24f, -1.55f }, offsets.Skip(offsets[0] == 0 ? 1 : 0).ToArray());
+    }
+
+    [Fact]
     public void TheDestroyerKeepsBehindTheHeroThenDropsTilesByNumberUnlessPaused()
     {
         Returning();
