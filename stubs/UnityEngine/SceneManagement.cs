@@ -10,8 +10,7 @@ namespace UnityEngine.SceneManagement
 
     internal class SceneData
     {
-        public string name, path;
-        public int buildIndex = -1;
+        public string name;
         public bool loaded;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
@@ -20,10 +19,7 @@ namespace UnityEngine.SceneManagement
     {
         internal SceneData data;
         public string name => data?.name;
-        public string path => data?.path;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects()
         {
             if (data == null) throw new ArgumentException("The scene is invalid.");
@@ -111,7 +107,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (mode == LoadSceneMode.Single)
                     foreach (SceneData old in scenes.ToList()) Unload(old);
-                var scene = new SceneData { path = buildScenes[index].path, buildIndex = index, name = Path.GetFileNameWithoutExtension(buildScenes[index].path) };
+                var scene = new SceneData { name = Path.GetFileNameWithoutExtension(buildScenes[index].path) };
                 building = scene;
                 try { buildScenes[index].build(); }
                 finally { building = null; }
