@@ -116,8 +116,18 @@ namespace UnityEngine
         static void Collect<T>(GameObject go, List<T> found)
         {
             found.AddRange(go.components.OfType<T>());
-            foreach (Transform child in go.transform)
+            foreach (Transform child in go.transform.children)
                 if (child.gameObject.activeSelf) Collect(child.gameObject, found);
+        }
+
+        /// <summary>The components of type T on the active objects of every loaded scene, kept objects first.</summary>
+        internal static List<T> Active<T>()
+        {
+            var found = new List<T>();
+            foreach (SceneData scene in SceneManager.LoadedScenes())
+                foreach (GameObject root in scene.roots)
+                    if (root.activeSelf) Collect(root, found);
+            return found;
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -75,24 +74,13 @@ namespace UnityEngine
         const float Skin = 0.01f;
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static List<Collider2D> Colliders()
-        {
-            var all = new List<Collider2D>();
-            foreach (SceneData scene in SceneManager.LoadedScenes())
-                foreach (GameObject root in scene.roots) Collect(root, all);
-            return all;
-        }
-        static void Collect(GameObject go, List<Collider2D> all)
-        {
-            if (!go.activeSelf) return;
-            all.AddRange(go.components.OfType<Collider2D>().Where(c => c.enabled));
-            foreach (Transform child in go.transform.children) Collect(child.gameObject, all);
-        }
+        static List<Collider2D> Colliders() => GameObject.Active<Collider2D>().Where(c => c.enabled).ToList();
 
         internal static void Step(float dt)
         {
             List<Collider2D> colliders = Colliders();
-            var bodies = colliders.Select(c => c.body).Where(b => b != null).Distinct().ToList();
+            Dictionary<Collider2D, Rigidbody2D> bodyOf = colliders.ToDictionary(c => c, c => c.body);
+            var bodies = bodyOf.Values.Where(b => b != null).Distinct().ToList();
             foreach (Rigidbody2D rb in bodies)
             {
                 if (rb.bodyType == RigidbodyType2D.Dynamic)
@@ -105,19 +93,19 @@ namespace UnityEngine
             var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (Rigidbody2D rb in bodies.Where(b => b.bodyType == RigidbodyType2D.Dynamic))
             {
-                var own = colliders.Where(c => c.body == rb).ToList();
+                var own = colliders.Where(c => bodyOf[c] == rb).ToList();
                 for (int pass = 0; pass < 4; pass++)
                     foreach (CircleCollider2D circle in own.OfType<CircleCollider2D>().Where(c => !c.isTrigger))
                         foreach (Collider2D other in colliders)
                         {
-                            if (other.isTrigger || other.body == rb || !Penetration(circle, other, out Vector2 normal, out float depth)) continue;
+                            if (other.isTrigger || bodyOf[other] == rb || !Penetration(circle, other, out Vector2 normal, out float depth)) continue;
                             rb.transform.position += (Vector3)(normal * depth);
                             float into = Vector2.Dot(rb.velocity, normal);
                             if (into < 0) rb.velocity -= normal * into;
                         }
                 foreach (Collider2D mine in own)
                     foreach (Collider2D other in colliders)
-                        if (other.body != rb && Touches(mine, other, mine.isTrigger || other.isTrigger ? 0 : Skin))
+                        if (bodyOf[other] != rb && Touches(mine, other, mine.isTrigger || other.isTrigger ? 0 : Skin))
                             now.Add(Order(mine, other));
             }
 
