@@ -106,17 +106,6 @@ public class Jobs
         Assert.True(Shown("MainTitleCanvas"));
     }
 
-    /// <summary>From a run that ended: the results screen with its ribbons.</summary>
-    static void Results(params (string key, object value)[] saved)
-    {
-        Returning(saved);
-        StartRun();
-        Until(() => !Hero.obj.isAlive, 15, "a death");
-        Until(() => Shown("RevivePopUp"), 2, "the revive offer");
-        Press("Game", "CancelRevive");
-        Wait(2);
-    }
-
     [Fact]
     public void TheTimedGiftGivesCoinsSetsTheNextGiftAndOffersAReminder()
     {

@@ -112,18 +112,6 @@ public class MetaRules
         Assert.Contains("Repetido", Log(() => Get<CharacterSelectController>("CharacterSelect").CheckReceiptCallback(true)));
     }
 
-    /// <summary>A run on plain ground that ends at its first corner, on the results screen.</summary>
-    static void Results(params (string key, object value)[] saved)
-    {
-        Returning(saved);
-        Wait(0.2f);
-        Scenario.obj.tilesCombosList = new List<string> { "----" };
-        StartRun();
-        Until(() => Shown("RevivePopUp"), 15, "the revive offer");
-        Press("Game", "CancelRevive");
-        Wait(3);
-    }
-
     [Fact]
     public void ThePrizeMachineChargesTheLootBoxAndARepeatOffersAClipOrCoins()
     {

@@ -62,6 +62,24 @@ static class Play
         Until(() => Game.obj.isGameStarted, 2, "the run");
     }
 
+    /// <summary>A run whose lines are made of the given pieces alone (and the corner that ends each).</summary>
+    public static void RunOver(string combo, params (string key, object value)[] saved)
+    {
+        Returning(saved);
+        Wait(0.2f);
+        Scenario.obj.tilesCombosList = new System.Collections.Generic.List<string> { combo };
+        StartRun();
+    }
+
+    /// <summary>A run on plain ground that ends at its first corner, on the results screen.</summary>
+    public static void Results(params (string key, object value)[] saved)
+    {
+        RunOver("----", saved);
+        Until(() => Shown("RevivePopUp"), 15, "the revive offer");
+        Press("Game", "CancelRevive");
+        Wait(3);
+    }
+
     /// <summary>Runs on, turning at every corner, until the hero dies (or the time is up).</summary>
     public static void RunTurning(float seconds, Func<bool> stop = null)
     {

@@ -115,15 +115,6 @@ public class RunRules
         Assert.Equal(number + 2, TileDestroyer.obj.curDestroyNum);
     }
 
-    /// <summary>A run on plain ground and the given pieces, the hero landed.</summary>
-    static void RunOver(string combo, params (string key, object value)[] saved)
-    {
-        Returning(saved);
-        Wait(0.2f);
-        Scenario.obj.tilesCombosList = new List<string> { combo };
-        StartRun();
-    }
-
     static int Actions() => Played("jump") + Played("cornerChange");
 
     [Fact]
