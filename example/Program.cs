@@ -61,10 +61,12 @@ public static class Program
         Engine.Frame();
     }
 
-    /// <summary>What a UI button or an animation event does: calls a public method of the named object's scripts.</summary>
+    /// <summary>What a UI button or an animation event does: calls a public method of the named object's scripts, unless the button that calls it is disabled or hidden.</summary>
     public static void Press(string objectName, string methodName, string arg)
     {
         GameObject target = GameObject.Find(objectName) ?? throw new ArgumentException("no active object " + objectName);
+        if (Scenes.Buttons.TryGetValue((objectName, methodName), out var buttons) && !buttons(target).Any(b => b && b.interactable && b.gameObject.activeInHierarchy))
+            throw new ArgumentException("the button that calls " + methodName + " is disabled or hidden");
         foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>().Where(s => s.gameObject == target))
         {
             MethodInfo method = script.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
@@ -81,7 +83,7 @@ public static class Program
     public static void Drag(string content, float dx)
     {
         if (!Scenes.ScrollViews.TryGetValue(content, out var handlers)) throw new ArgumentException("scroll views: " + string.Join(", ", Scenes.ScrollViews.Keys));
-        RectTransform rect = GameObject.Find(content).GetComponent<RectTransform>();
+        RectTransform rect = (GameObject.Find(content) ?? throw new ArgumentException("no active object " + content)).GetComponent<RectTransform>();
         handlers.start();
         for (int i = 0; i < 10; i++)
         {

@@ -18,11 +18,15 @@ public static class Scenes
     /// <summary>The scroll views of the carousels: content name, and the handlers their drag start and end call.</summary>
     public static readonly Dictionary<string, (Action start, Action end)> ScrollViews = new Dictionary<string, (Action, Action)>();
 
+    /// <summary>The buttons whose state the game sets, by the object and method each calls, found from the pressed object.</summary>
+    public static readonly Dictionary<(string target, string method), Func<GameObject, Button[]>> Buttons = new Dictionary<(string, string), Func<GameObject, Button[]>>();
+
     /// <summary>A new engine with this game's build scenes, PlayerPrefs in the given file, and the first scene loaded.</summary>
     public static void Start(string playerPrefsFile)
     {
         Engine.Reset(playerPrefsFile);
         ScrollViews.Clear();
+        Buttons.Clear();
         Engine.AddBuildScene("Assets/Scenes/Gameplay.unity", Gameplay);
         Engine.AddBuildScene("Assets/Scenes/MainTitle.unity", MainTitle);
         Engine.AddBuildScene("Assets/Scenes/Settings.unity", Settings);
@@ -77,6 +81,7 @@ public static class Scenes
     static Sprite Art(string name) => new Sprite { name = name };
     static AudioClip Clip(string name) => new AudioClip { name = name };
     static AudioSource Audio(string name, Transform parent) { AudioSource a = Add<AudioSource>(Make(name, parent)); a.clip = Clip(name); return a; }
+    static void Wire(string target, string method, params Button[] buttons) => Buttons[(target, method)] = _ => buttons;
 
     // ---------------------------------------------------------------- Gameplay
 
@@ -389,6 +394,7 @@ public static class Scenes
         Label("Message2", messages);
         while (ribbon.transform.childCount < buttonIndex) UI("Space", ribbon.transform);
         ribbon.GetComponent<RibbonGiftController>().Gift = ButtonObject("Gift", UI("GiftButton", ribbon.transform).transform).GetComponent<Button>();
+        Buttons[(ribbon.name, "ActivateGift")] = clone => new[] { clone.GetComponent<RibbonGiftController>().Gift };
         return prefab;
     }
 
@@ -468,6 +474,9 @@ public static class Scenes
         results.interstitialRangeLowLimit = 3;
         results.interstitialRangeHighLimit = 5;
         results.coinsShareReward = 10;
+        Wire("_ResultScreenController", "BntGiftAction", results.sptGift.GetComponent<Button>(), results.sptMaquina.GetComponent<Button>());
+        Wire("_ResultScreenController", "RemoveAdsAction", results.btnRemoveAds);
+        Wire("_ResultScreenController", "ButtonShare", results.BtnShare);
     }
 
     // ---------------------------------------------------------------- character select
@@ -541,11 +550,15 @@ public static class Scenes
         select.CharacterColPreb = Engine.Prefab("CharacterItem", typeof(RectTransform), typeof(Image));
         ScrollViews["CollectionsContent"] = (select.StartDrag, select.EndDrag);
         ScrollViews["CharactersContent"] = (select.CharacterStartDrag, select.CharacterEndDrag);
+        Wire("CharacterSelect", "ShowCode", select.CodeButton);
+        Wire("CharacterSelect", "CheckCode", ButtonObject("Confirm", code.transform).GetComponent<Button>());
+        Wire("CharacterSelect", "SaveSelections", select.PlayBtn);
+        Wire("CharacterSelect", "ButtonShare", select.BtnShare);
     }
 
     // ---------------------------------------------------------------- what the screen shows
 
-    /// <summary>The active panels of each canvas, the text of every active Text, then the run's score and coins.</summary>
+    /// <summary>The active panels of each canvas, the text of every active Text, then the run's score and coins, and the sound.</summary>
     public static string Show()
     {
         var screen = new StringBuilder();
@@ -559,6 +572,16 @@ public static class Scenes
         foreach (string line in texts) screen.AppendLine("  " + line);
         if (Game.obj != null)
             screen.AppendLine($"score {Game.obj.score}, coins {Game.obj.coins}" + (Hero.obj != null && Scenario.obj != null && Scenario.obj.isCorner ? ", the hero is at a corner" : ""));
+        AudioSource music = GameObject.Find("MusicGame")?.GetComponent<AudioSource>();
+        var effects = new List<string>();
+        foreach (AudioSource source in LoadedScenes().SelectMany(s => s.roots).SelectMany(r => r.GetComponentsInChildren<AudioSource>()))
+        {
+            effects.AddRange(source.played.Where(c => c != null).Select(c => c.name));
+            source.played.Clear();
+        }
+        screen.AppendLine("sound: music " + (music == null ? "none" : (music.isPlaying ? "playing" : "stopped") + " at volume " + music.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture))
+            + ", steps " + (SoundsManager.obj == null ? "none" : SoundsManager.obj.steps.mute ? "muted" : "on")
+            + ", effects since the last show: " + (effects.Count == 0 ? "none" : string.Join(", ", effects)));
         return screen.ToString();
     }
 

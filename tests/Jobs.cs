@@ -124,6 +124,7 @@ public class Jobs
         Assert.False(Shown("PopUpTime"));
         Wait(1);
         Assert.StartsWith("Free gift in 0H 4M", Find("TimedRibbon").transform.GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Throws<ArgumentException>(() => Press("TimedRibbon", "ActivateGift"));
     }
 
     [Fact]
@@ -200,12 +201,16 @@ public class Jobs
         Do("drag CharactersContent -160");
         Assert.Equal("???", Text("Name"));
         Assert.Equal("-", Text("Price"));
-        Assert.Contains("OnPurchaseFailed", Log(() => Press("CharacterSelect", "SaveSelections")));
+        Assert.Throws<ArgumentException>(() => Press("CharacterSelect", "SaveSelections"));
+        Assert.Contains("OnPurchaseFailed", Log(Get<CharacterSelectController>("CharacterSelect").SaveSelections));
         Assert.False(Shown("ResultPanel"));
         Assert.Equal(2, PlayerPrefs.GetInt("UNLOCKED_CHARACTER"));
         Assert.Contains("not supported", Log(() => Find("_PurchaseManager").GetComponent<PurchaseManager>().RestorePurchases()), StringComparison.OrdinalIgnoreCase);
 
         PaidStore.Open(Find("_PurchaseManager").GetComponent<PurchaseManager>());
+        Do("drag CharactersContent 80");
+        Do("drag CharactersContent -80");
+        Assert.Equal("$0.99", Text("Price"));
         Press("CharacterSelect", "SaveSelections");
         Assert.True(Shown("ResultPanel"));
         Assert.Equal("Pilot", Text("Name"));

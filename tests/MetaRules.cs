@@ -100,9 +100,10 @@ public class MetaRules
         Assert.True(Get<Button>("PlayBtn").interactable);
         Do("drag CharactersContent -80");
         Assert.Equal("???", Text("Name"));
-        Press("CharacterSelect", "ShowCode");
+        Assert.Throws<ArgumentException>(() => Press("CharacterSelect", "ShowCode"));
+        Get<CharacterSelectController>("CharacterSelect").ShowCode();
         Get<InputField>("Code").text = "WRONG";
-        Press("CharacterSelect", "CheckCode");
+        Get<CharacterSelectController>("CharacterSelect").CheckCode();
         Assert.True(Shown("PopupCode"));
         Assert.Equal(2, PlayerPrefs.GetInt("Jobs_UNLOCKED_BLIT_FLAGS_1"));
 
@@ -168,7 +169,7 @@ public class MetaRules
         Press("PurchaseRibbon", "ActivateGift");
         Assert.Equal("-", Text("Price"));
         Assert.False(Get<Button>("BtnRemoveAds").interactable);
-        Press("_ResultScreenController", "RemoveAdsAction");
+        Assert.Throws<ArgumentException>(() => Press("_ResultScreenController", "RemoveAdsAction"));
         Assert.Equal(1, PlayerPrefs.GetInt("ACTIVE_ADS", 1));
 
         Results(("ACTIVE_ADS", 0), ("INTERSTITIALAD", 10));

@@ -13,7 +13,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspectorAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
     public class Object
     {
@@ -154,13 +153,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The fields a scene or prefab keeps: public or [SerializeField] ones of scripts, all of the engine's own components.</summary>
+        /// <summary>The fields a scene or prefab keeps: public ones of scripts, all of the engine's own components.</summary>
         static IEnumerable<FieldInfo> Fields(Type type)
         {
             bool script = typeof(MonoBehaviour).IsAssignableFrom(type);
             for (Type t = type; t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (!script || f.IsPublic || f.IsDefined(typeof(SerializeField), false))) yield return f;
+                    if (!f.IsInitOnly && (!script || f.IsPublic)) yield return f;
         }
 
         internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
