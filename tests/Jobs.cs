@@ -200,17 +200,14 @@ public class Jobs
         Wait(2);
         Do("drag CharactersContent -160");
         Assert.Equal("???", Text("Name"));
-        Assert.Equal("-", Text("Price"));
-        Assert.Throws<ArgumentException>(() => Press("CharacterSelect", "SaveSelections"));
-        Assert.Contains("OnPurchaseFailed", Log(Get<CharacterSelectController>("CharacterSelect").SaveSelections));
+        Assert.Equal("$0.99", Text("Price"));
+        Assert.Contains("OnPurchaseFailed", Log(() => Press("CharacterSelect", "SaveSelections")));
         Assert.False(Shown("ResultPanel"));
         Assert.Equal(2, PlayerPrefs.GetInt("UNLOCKED_CHARACTER"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Jobs_UNLOCKED_BLIT_FLAGS_1"));
         Assert.Contains("not supported", Log(() => Find("_PurchaseManager").GetComponent<PurchaseManager>().RestorePurchases()), StringComparison.OrdinalIgnoreCase);
 
         PaidStore.Open(Find("_PurchaseManager").GetComponent<PurchaseManager>());
-        Do("drag CharactersContent 80");
-        Do("drag CharactersContent -80");
-        Assert.Equal("$0.99", Text("Price"));
         Press("CharacterSelect", "SaveSelections");
         Assert.True(Shown("ResultPanel"));
         Assert.Equal("Pilot", Text("Name"));

@@ -151,7 +151,7 @@ public class MetaRules
     }
 
     [Fact]
-    public void TheVideoRibbonPaysTheRemoveAdsRibbonFindsNoPriceAndTheViewsOpen()
+    public void TheVideoRibbonPaysTheRemoveAdsRibbonIsRefusedAndTheViewsOpen()
     {
         Results(("VIDEO_REWARD_COUNTER", 3), ("INTERSTITIALAD", 10));
         Assert.Equal(0, PlayerPrefs.GetInt("INTERSTITIALAD", -1));
@@ -167,9 +167,8 @@ public class MetaRules
         Results(("ACTIVE_ADS", 1), ("INTERSTITIALAD", 1));
         Assert.Equal(2, PlayerPrefs.GetInt("INTERSTITIALAD"));
         Press("PurchaseRibbon", "ActivateGift");
-        Assert.Equal("-", Text("Price"));
-        Assert.False(Get<Button>("BtnRemoveAds").interactable);
-        Assert.Throws<ArgumentException>(() => Press("_ResultScreenController", "RemoveAdsAction"));
+        Assert.Equal("$0.99", Text("Price"));
+        Assert.Contains("OnPurchaseFailed", Log(() => Press("_ResultScreenController", "RemoveAdsAction")));
         Assert.Equal(1, PlayerPrefs.GetInt("ACTIVE_ADS", 1));
 
         Results(("ACTIVE_ADS", 0), ("INTERSTITIALAD", 10));

@@ -1,6 +1,6 @@
 // Stand-in for the Unity Purchasing plug-in (UnityEngine.Purchasing): initializes with the products the game
-// configures, with no price since there is no store to ask. Nothing is ever paid: no product has a receipt and
-// every purchase ends in OnPurchaseFailed.
+// configures, each with one placeholder price ($0.99) since there is no store to ask. Nothing is ever paid: no
+// product has a receipt and every purchase ends in OnPurchaseFailed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -117,7 +117,7 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>A store that lists the products and never takes a payment.</summary>
+    /// <summary>A store that lists the products at a placeholder price and never takes a payment.</summary>
     class UnpaidStore : IStoreController, IExtensionProvider, IAppleExtensions
     {
         readonly IStoreListener listener;
@@ -126,7 +126,7 @@ namespace UnityEngine.Purchasing
         public UnpaidStore(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
         {
             this.listener = listener;
-            products = new ProductCollection(definitions.Select(d => new Product(d, new ProductMetadata(""), true, false)));
+            products = new ProductCollection(definitions.Select(d => new Product(d, new ProductMetadata("$0.99"), true, false)));
         }
 
         public void InitiatePurchase(Product product)
