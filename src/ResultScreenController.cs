@@ -1240,6 +1240,7 @@ public class ResultScreenController : MonoBehaviour
 			UnityEngine.Object.Destroy(child.gameObject);
 		}
 		nameLabel.text = string.Empty;
+		SceneManager.UnloadSceneAsync(selCollName);
 		random = UnityEngine.Random.Range(0, collSceneNames.Count);
 		selCollName = collSceneNames[random];
 		NewPrizeSound();

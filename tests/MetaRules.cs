@@ -125,9 +125,13 @@ public class MetaRules
         Press("sptMaquina", "CallActivation");
         Wait(0.5f);
         Assert.True(Shown("PopUp"));
+        // The engine's loaded scenes: the new character's collection takes the place of the old one.
+        Func<int> loaded = () => ((System.Collections.ICollection)typeof(UnityEngine.SceneManagement.SceneManager).GetField("scenes", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Count;
+        int before = loaded();
         Press("_ResultScreenController", "VideoReward");
         Wait(0.5f);
         Assert.True(Shown("PopUp"));
+        Assert.Equal(before, loaded());
         Press("_ResultScreenController", "VideoReward");
         Wait(2.5f);
         Assert.Equal(70, PlayerPrefs.GetInt("TOTAL_COINS"));
@@ -189,6 +193,7 @@ public class MetaRules
         EpicTranslationHandler.SetTranslation(SystemLanguage.German, "Hello", "Hallo");
         Assert.Equal("Hallo", EpicTranslator.Translate("Hello", SystemLanguage.German));
         Assert.Contains("de", EpicTranslationHandler.GetSupportedLanguages());
+        Assert.Equal("Best", EpicTranslator.Translate("Best 136", SystemLanguage.SerboCroatian));
 
         foreach (var (language, shown) in new[] { (SystemLanguage.Spanish, "Hola local"), (SystemLanguage.German, "Greeting") })
         {

@@ -95,8 +95,8 @@ namespace EpicTranslateTool
 			
 			// Other languages are matched by comparing the enum name with each culture's
 			// EnglishName: SystemLanguage.German gives "German", which matches the neutral German
-			// culture. When no EnglishName matches, the result is null.
-			return CultureInfo.GetCultures(CultureTypes.AllCultures).FirstOrDefault(x => x.EnglishName == language.GetType().GetEnumName(language));
+			// culture. When no EnglishName matches, the invariant culture is used, as for Unknown.
+			return CultureInfo.GetCultures(CultureTypes.AllCultures).FirstOrDefault(x => x.EnglishName == language.GetType().GetEnumName(language)) ?? CultureInfo.InvariantCulture;
 		}
     }
 
