@@ -29,6 +29,9 @@ public class PunchArea : MonoBehaviour {
 		if (_col.gameObject.tag != "Enemy") {
 			return;
 		}
+		if (_col.gameObject != enemy) {
+			return;
+		}
 
 		enemy=null;
 		Hero.obj.enemyAhead=false;

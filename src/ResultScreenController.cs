@@ -461,7 +461,6 @@ public class ResultScreenController : MonoBehaviour
 
 	private IEnumerator showInterstitialAd()
 	{
-		BlockAds.SetActive(value: false);
 		if (myInterstitialAd.IsLoaded())
 		{
 			myInterstitialAd.Show();
@@ -469,6 +468,7 @@ public class ResultScreenController : MonoBehaviour
 			RefreshRewards();
 		}
 		yield return null;
+		BlockAds.SetActive(value: false);
 		ShowPanel();
 	}
 

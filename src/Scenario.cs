@@ -563,7 +563,7 @@ public class Scenario : MonoBehaviour {
 
 				tilePos.x -= xOffsetEnemy;
 				tilePos.y -= yOffsetEnemy;
-				tilePos.z -= inzOffset;
+				tilePos.z -= inzOffset * 4;
 				tilePos.x += inxOffset;
                 tilePos.y += inyOffset;
                 tilePos.z += inzOffset;
@@ -577,7 +577,7 @@ public class Scenario : MonoBehaviour {
 
 				tilePos.x -= xOffsetEnemy;
 				tilePos.y -= yOffsetEnemy;
-				tilePos.z -= inzOffset;
+				tilePos.z -= inzOffset * 4;
 				tilePos.x += inxOffset;
                 tilePos.y += inyOffset;
                 tilePos.z += inzOffset;
@@ -591,7 +591,7 @@ public class Scenario : MonoBehaviour {
 
 				tilePos.x -= xOffsetEnemy;
 				tilePos.y -= yOffsetEnemy;
-				tilePos.z -= inzOffset;
+				tilePos.z -= inzOffset * 4;
 				tilePos.x += inxOffset;
                 tilePos.y += inyOffset;
                 tilePos.z += inzOffset;
@@ -605,7 +605,7 @@ public class Scenario : MonoBehaviour {
 
 				tilePos.x -= inxUpOffset;
                 tilePos.y -= inyUpOffset;
-                tilePos.z -= inzOffset;
+                tilePos.z -= inzOffset*2;
 				tilePos.x += inxOffset;
                 tilePos.y += inyOffset;
                 tilePos.z += inzOffset;

@@ -71,7 +71,7 @@ namespace EpicTranslateTool
 			for (int i = 0; i < translationKeys.Count; i++)
 			{
 				string translation = EpicTranslationHandler.GetTranslation(new System.Globalization.CultureInfo(translationKeys[i]), text);
-				if (translation != null)
+				if (translation != "#NOTTRANSLATED")
 				{
 					translationValues[i] = translation;
 				}
