@@ -777,7 +777,7 @@ public class CharacterSelectController : MonoBehaviour
         RectTransform newRect2;
         GameObject[] rootGos;
 
-        float auxValue = 0f;
+        float collectionPosX = 0f;
         int auxCollectionCount = 0;
         float auxPanelSizeX = 110f;
 
@@ -795,7 +795,7 @@ public class CharacterSelectController : MonoBehaviour
             auxHidden2 = 0;
             auxCollectionCount++;
             
-            Vector3 newPosition1 = new Vector3(auxValue, 0f, 0f);
+            Vector3 newPosition1 = new Vector3(collectionPosX, 0f, 0f);
             rootGos = collScene.GetRootGameObjects();
             
             newObject = Instantiate(CollectionPreb, transform.position, transform.rotation);
@@ -830,7 +830,7 @@ public class CharacterSelectController : MonoBehaviour
 
 
 
-            auxValue = auxValue + 210;
+            collectionPosX = collectionPosX + 210;
             auxPanelSizeX = 0;
 
             newObject2 = Instantiate(CharacterColPreb, transform.position, transform.rotation);
@@ -848,11 +848,11 @@ public class CharacterSelectController : MonoBehaviour
                 if (String.Compare("_Characters", rootGos[i].name) == 0)
                 {
                     CharacterList = new GameObject[rootGos[i].transform.childCount];
-                    int temp = 0;
+                    int childIndex = 0;
                     foreach (Transform secondLevel in rootGos[i].transform)
                     {
-                        CharacterList[temp] = secondLevel.gameObject;
-                        temp++;
+                        CharacterList[childIndex] = secondLevel.gameObject;
+                        childIndex++;
                     }
                     
                     for (int j = 0; j < CharacterList.Length; j++)

@@ -9,9 +9,9 @@ public class MusicGame : MonoBehaviour {
         if (MusicGO == null) {
             MusicGO = gameObject;
             music = GetComponent<AudioSource>();
-            int aux = PlayerPrefs.GetInt("Music",0);//0= Enable, 1=Disable
+            int musicPress = PlayerPrefs.GetInt("Music",0);//0= Enable, 1=Disable
 			int firstInstall = PlayerPrefs.GetInt("FIRST_INSTALL", 1);
-            if (aux == 0 && firstInstall!=1) {
+            if (musicPress == 0 && firstInstall!=1) {
                 music.Play();
             } else {
                 music.Stop();

@@ -351,9 +351,9 @@ public class ResultScreenController : MonoBehaviour
 		empty.SetActive(value: true);
 		if (signInPrefabs == 0)
 		{
-			bool flag = NPBinding.GameServices.IsAvailable();
-			UnityEngine.Debug.LogWarning("IsAvailable: " + flag);
-			if (flag)
+			bool isAvailable = NPBinding.GameServices.IsAvailable();
+			UnityEngine.Debug.LogWarning("IsAvailable: " + isAvailable);
+			if (isAvailable)
 			{
 				bool isAuthenticated = NPBinding.GameServices.LocalUser.IsAuthenticated;
 				UnityEngine.Debug.LogWarning("IsAuthenticated: " + isAuthenticated);
@@ -435,8 +435,8 @@ public class ResultScreenController : MonoBehaviour
 
 	private void CheckInterstitial()
 	{
-		int @int = PlayerPrefs.GetInt("ACTIVE_ADS", 1);
-		if (@int == 1)
+		int activeAds = PlayerPrefs.GetInt("ACTIVE_ADS", 1);
+		if (activeAds == 1)
 		{
 			interstitialCounter = PlayerPrefs.GetInt("INTERSTITIALAD");
 			interstitialCounter++;
@@ -621,11 +621,11 @@ public class ResultScreenController : MonoBehaviour
 	private void RefreshRewards()
 	{
 		UnityEngine.Debug.LogWarning("Rewards");
-		int num = 0;
-		int num2 = 0;
+		int ribbonCount = 0;
+		int timedCoins = 0;
 		MessageList = new List<GameObject>();
 		List<Rewards> updatedRewards = rewardSys.GetUpdatedRewards();
-		List<ResultScreenRibbon> list = new List<ResultScreenRibbon>();
+		List<ResultScreenRibbon> ribbonList = new List<ResultScreenRibbon>();
 		foreach (Rewards item in updatedRewards)
 		{
 			ResultScreenRibbon resultScreenRibbon = new ResultScreenRibbon();
@@ -636,10 +636,10 @@ public class ResultScreenController : MonoBehaviour
 				resultScreenRibbon.Message = "Free Gift!";
 				resultScreenRibbon.Message2 = string.Empty;
 				resultScreenRibbon.Coins = item.coins;
-				num2 = item.coins;
-				if (num2 > 0)
+				timedCoins = item.coins;
+				if (timedCoins > 0)
 				{
-					list.Add(resultScreenRibbon);
+					ribbonList.Add(resultScreenRibbon);
 				}
 				break;
 			case Rewards.TYPE.CHARACTER:
@@ -656,54 +656,54 @@ public class ResultScreenController : MonoBehaviour
 					resultScreenRibbon.Message2 = string.Empty;
 					resultScreenRibbon.Coins = item.coins;
 				}
-				list.Add(resultScreenRibbon);
+				ribbonList.Add(resultScreenRibbon);
 				break;
 			}
 		}
 		foreach (Transform child in Pnl_Ribbon.transform)
 		{
-			bool flag = true;
+			bool destroyRibbon = true;
 			if (child.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Type == ResultScreenRibbon.TYPE.VIDEO)
 			{
 				MessageList.Add(child.gameObject);
-				num++;
-				flag = false;
+				ribbonCount++;
+				destroyRibbon = false;
 			}
 			else if (child.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Type == ResultScreenRibbon.TYPE.PURCHASE)
 			{
-				int int2 = PlayerPrefs.GetInt("ACTIVE_ADS", 1);
-				if (int2 == 1)
+				int activeAds = PlayerPrefs.GetInt("ACTIVE_ADS", 1);
+				if (activeAds == 1)
 				{
 					MessageList.Add(child.gameObject);
-					num++;
-					flag = false;
+					ribbonCount++;
+					destroyRibbon = false;
 				}
 			}
-			else if (child.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Type == ResultScreenRibbon.TYPE.TIMED && num2 < 0)
+			else if (child.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Type == ResultScreenRibbon.TYPE.TIMED && timedCoins < 0)
 			{
 				if (child.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Button>().interactable)
 				{
 					MessageList.Add(child.gameObject);
-					num++;
-					flag = false;
+					ribbonCount++;
+					destroyRibbon = false;
 				}
 				else
 				{
 					MessageList.Add(child.gameObject);
-					num++;
-					flag = false;
+					ribbonCount++;
+					destroyRibbon = false;
 					if (!procesing)
 					{
 						StartCoroutine(nextMinute(child));
 					}
 				}
 			}
-			if (flag)
+			if (destroyRibbon)
 			{
 				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}
-		StartCoroutine(InstantiateMessage(list, num));
+		StartCoroutine(InstantiateMessage(ribbonList, ribbonCount));
 	}
 
 	private IEnumerator nextMinute(Transform child)
@@ -994,8 +994,8 @@ public class ResultScreenController : MonoBehaviour
 			Coins.SetActive(value: true);
 			coinsText.SetActive(value: true);
 			coinsText.GetComponent<Text>().text = coinsReward.ToString();
-			int @int = PlayerPrefs.GetInt("Advice", 0);
-			if (@int == 0)
+			int advice = PlayerPrefs.GetInt("Advice", 0);
+			if (advice == 0)
 			{
 				popUpTime.SetActive(value: true);
 			}
@@ -1071,25 +1071,25 @@ public class ResultScreenController : MonoBehaviour
 		shareReward = true;
 		shareCoinsPanel.SetActive(value: true);
 		nameLabel.transform.gameObject.SetActive(value: true);
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		List<GameObject> list = new List<GameObject>();
-		Dictionary<string, GameObject> dictionary = new Dictionary<string, GameObject>();
+		int bitPos1 = 0;
+		int bitPos2 = 0;
+		int flags = 0;
+		List<GameObject> characterList = new List<GameObject>();
+		Dictionary<string, GameObject> rootDic = new Dictionary<string, GameObject>();
 		GameObject[] rootGameObjects = SceneManager.GetSceneByName(selCollName).GetRootGameObjects();
 		for (int i = 0; i < rootGameObjects.Length; i++)
 		{
-			dictionary.Add(rootGameObjects[i].transform.gameObject.name, rootGameObjects[i].transform.gameObject);
+			rootDic.Add(rootGameObjects[i].transform.gameObject.name, rootGameObjects[i].transform.gameObject);
 		}
-		GameObject gameObject = dictionary["_Characters"];
-		for (int j = 0; j < gameObject.transform.childCount; j++)
+		GameObject characters = rootDic["_Characters"];
+		for (int j = 0; j < characters.transform.childCount; j++)
 		{
-			list.Add(gameObject.transform.GetChild(j).transform.gameObject);
+			characterList.Add(characters.transform.GetChild(j).transform.gameObject);
 		}
 		do
 		{
-			random = UnityEngine.Random.Range(0, list.Count);
-			Char = list[random].GetComponent<HeroModel>();
+			random = UnityEngine.Random.Range(0, characterList.Count);
+			Char = characterList[random].GetComponent<HeroModel>();
 		}
 		while (!Char.machineObtain);
 		if (random >= 30)
@@ -1102,9 +1102,9 @@ public class ResultScreenController : MonoBehaviour
 			{
 				hiddenflagPos2 = 0;
 			}
-			num2 = 1 << random - 30;
-			num3 = num2 & blockflagPos2;
-			if (num3 == num2)
+			bitPos2 = 1 << random - 30;
+			flags = bitPos2 & blockflagPos2;
+			if (flags == bitPos2)
 			{
 				UnityEngine.Debug.LogWarning("Repetido");
 				BtnShare.interactable = false;
@@ -1115,11 +1115,11 @@ public class ResultScreenController : MonoBehaviour
 			else
 			{
 				checkAchivement();
-				num3 = num2 | blockflagPos2;
-				PlayerPrefs.SetInt(selCollName + "_UNLOCKED_BLIT_FLAGS_2", num3);
-				num3 = num2 | hiddenflagPos2;
-				num3 ^= num2;
-				PlayerPrefs.SetInt(selCollName + "_HIDDEN_BLIT_FLAGS_2", num3);
+				flags = bitPos2 | blockflagPos2;
+				PlayerPrefs.SetInt(selCollName + "_UNLOCKED_BLIT_FLAGS_2", flags);
+				flags = bitPos2 | hiddenflagPos2;
+				flags ^= bitPos2;
+				PlayerPrefs.SetInt(selCollName + "_HIDDEN_BLIT_FLAGS_2", flags);
 				PlayerPrefs.SetInt("RAITE_APP", 1);
 			}
 		}
@@ -1133,9 +1133,9 @@ public class ResultScreenController : MonoBehaviour
 			{
 				hiddenflagPos1 = 0;
 			}
-			num = 1 << random;
-			num3 = num & blockflagPos1;
-			if (num3 == num)
+			bitPos1 = 1 << random;
+			flags = bitPos1 & blockflagPos1;
+			if (flags == bitPos1)
 			{
 				UnityEngine.Debug.LogWarning("Repetido");
 				BtnShare.interactable = false;
@@ -1146,24 +1146,24 @@ public class ResultScreenController : MonoBehaviour
 			else
 			{
 				checkAchivement();
-				num3 = num | blockflagPos1;
-				PlayerPrefs.SetInt(selCollName + "_UNLOCKED_BLIT_FLAGS_1", num3);
-				num3 = num | hiddenflagPos1;
-				num3 ^= num;
-				PlayerPrefs.SetInt(selCollName + "_HIDDEN_BLIT_FLAGS_1", num3);
+				flags = bitPos1 | blockflagPos1;
+				PlayerPrefs.SetInt(selCollName + "_UNLOCKED_BLIT_FLAGS_1", flags);
+				flags = bitPos1 | hiddenflagPos1;
+				flags ^= bitPos1;
+				PlayerPrefs.SetInt(selCollName + "_HIDDEN_BLIT_FLAGS_1", flags);
 				PlayerPrefs.SetInt("RAITE_APP", 1);
 			}
 		}
-		GameObject gameObject2 = list[random];
+		GameObject prizeModel = characterList[random];
 		Pnl_Character.transform.localScale = new Vector3(1f, 1f, 1f);
-		GameObject gameObject3 = UnityEngine.Object.Instantiate(gameObject2, base.transform.position, base.transform.rotation);
-		selCharName = gameObject2.name;
-		gameObject3.transform.gameObject.layer = 5;
-		gameObject3.transform.GetComponent<SpriteRenderer>().sortingOrder = 2;
-		nameLabel.text = gameObject3.transform.GetComponent<HeroModel>().Name;
-		gameObject3.transform.SetParent(Pnl_Character.transform);
-		gameObject3.transform.localPosition = new Vector3(0f, 5f, -1f);
-		gameObject3.gameObject.SetActive(value: true);
+		GameObject prize = UnityEngine.Object.Instantiate(prizeModel, base.transform.position, base.transform.rotation);
+		selCharName = prizeModel.name;
+		prize.layer = 5;
+		prize.GetComponent<SpriteRenderer>().sortingOrder = 2;
+		nameLabel.text = prize.GetComponent<HeroModel>().Name;
+		prize.transform.SetParent(Pnl_Character.transform);
+		prize.transform.localPosition = new Vector3(0f, 5f, -1f);
+		prize.SetActive(value: true);
 		Pnl_Character.transform.localScale = new Vector3(2f, 2f, 1f);
 		GlowCharacter.SetActive(value: true);
 		popUpTime.SetActive(value: false);
@@ -1178,9 +1178,9 @@ public class ResultScreenController : MonoBehaviour
 
 	private void checkAchivement()
 	{
-		int num = PlayerPrefs.GetInt("AchievementCont");
-		num++;
-		switch (num)
+		int achievementCount = PlayerPrefs.GetInt("AchievementCont");
+		achievementCount++;
+		switch (achievementCount)
 		{
 		case 5:
 			SendAchievemnt("Novice collector");
@@ -1198,15 +1198,15 @@ public class ResultScreenController : MonoBehaviour
 			SendAchievemnt("Master collector");
 			break;
 		}
-		PlayerPrefs.SetInt("AchievementCont", num);
+		PlayerPrefs.SetInt("AchievementCont", achievementCount);
 	}
 
 	private void SendAchievemnt(string global_achievemnt_id)
 	{
 		UnityEngine.Debug.Log("GlobalID: " + global_achievemnt_id);
-		double num = 100.0;
-		UnityEngine.Debug.Log("Double: " + num);
-		NPBinding.GameServices.ReportProgressWithGlobalID(global_achievemnt_id, num, delegate(bool _status, string _error)
+		double progress = 100.0;
+		UnityEngine.Debug.Log("Double: " + progress);
+		NPBinding.GameServices.ReportProgressWithGlobalID(global_achievemnt_id, progress, delegate(bool _status, string _error)
 		{
 			if (_status)
 			{

@@ -270,12 +270,12 @@ public class SettingsController : MonoBehaviour {
     }
 
     private void SignIn() {
-        bool _cond = NPBinding.GameServices.IsAvailable();
-        Debug.LogWarning("IsAvailable: " + _cond);
-        if(_cond) {
-            bool _cond2 = NPBinding.GameServices.LocalUser.IsAuthenticated;
-            Debug.LogWarning("IsAuthenticated: " + _cond2);
-            if(!_cond2) {
+        bool _isAvailable = NPBinding.GameServices.IsAvailable();
+        Debug.LogWarning("IsAvailable: " + _isAvailable);
+        if(_isAvailable) {
+            bool _isAuthenticated = NPBinding.GameServices.LocalUser.IsAuthenticated;
+            Debug.LogWarning("IsAuthenticated: " + _isAuthenticated);
+            if(!_isAuthenticated) {
                 NPBinding.GameServices.LocalUser.Authenticate((bool _success, string _error) => {
                     if(_success) {
                         Debug.Log("Sign-In Successfully");
