@@ -401,7 +401,7 @@ public class ResultScreenController : MonoBehaviour
 			PlayerPrefs.SetString("TIMED_RATE_ONETIME", now.ToString("yyyyMMddHHmmss"));
 			_musicGame = GameObject.Find("MusicGame").GetComponent<MusicGame>();
 			mainTitle.HidePanel();
-			typeGift = 2;
+			typeGift = (int)ResultScreenRibbon.TYPE.CHARACTER;
 			ShowPanel();
 			panelGift.SetActive(value: true);
 			normalBackground.SetActive(value: false);
@@ -550,7 +550,7 @@ public class ResultScreenController : MonoBehaviour
 	{
 		BlockButtons();
 		sptTap.SetActive(value: false);
-		if (typeGift == 1)
+		if (typeGift == (int)ResultScreenRibbon.TYPE.TIMED)
 		{
 			rewardSys.NextTimeReward();
 			MessageList[idGift].transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Button>().interactable = false;
@@ -562,7 +562,7 @@ public class ResultScreenController : MonoBehaviour
 			GiftBtn.SetActive(value: false);
 			CharacterBtn.SetActive(value: false);
 		}
-		else if (typeGift == 2)
+		else if (typeGift == (int)ResultScreenRibbon.TYPE.CHARACTER)
 		{
 			if (firstInstall == 0)
 			{
@@ -575,7 +575,7 @@ public class ResultScreenController : MonoBehaviour
 			GiftBtn.SetActive(value: false);
 			CharacterBtn.SetActive(value: false);
 		}
-		else if (typeGift == 3)
+		else if (typeGift == (int)ResultScreenRibbon.TYPE.VIDEO)
 		{
 			ExplotionCoins.SetActive(value: false);
 			Coins.SetActive(value: false);
@@ -842,7 +842,7 @@ public class ResultScreenController : MonoBehaviour
 	{
 		ActivateButtons();
 		panelGift.SetActive(value: true);
-		if (gift == 1)
+		if (gift == (int)ResultScreenRibbon.TYPE.TIMED)
 		{
 			HideGameCoins();
 			CoinsPanel.SetActive(value: true);
@@ -852,7 +852,7 @@ public class ResultScreenController : MonoBehaviour
 			GiftBtn.SetActive(value: true);
 			BackBtn.SetActive(value: true);
 		}
-		else if (gift == 2)
+		else if (gift == (int)ResultScreenRibbon.TYPE.CHARACTER)
 		{
 			HideGameCoins();
 			CoinsPanel.SetActive(value: true);
@@ -862,7 +862,7 @@ public class ResultScreenController : MonoBehaviour
 			CharacterBtn.SetActive(value: true);
 			BackBtn.SetActive(value: false);
 		}
-		else if (gift == 3)
+		else if (gift == (int)ResultScreenRibbon.TYPE.VIDEO)
 		{
 			changeThisCharacter = false;
 			ShowOptions showOptions = new ShowOptions();
@@ -988,7 +988,7 @@ public class ResultScreenController : MonoBehaviour
 		CharacterBtn.SetActive(value: false);
 		sptGift.SetActive(value: false);
 		sptMaquina.SetActive(value: false);
-		if (typeGift == 1)
+		if (typeGift == (int)ResultScreenRibbon.TYPE.TIMED)
 		{
 			GiftReceivedSound();
 			Coins.SetActive(value: true);
@@ -1010,7 +1010,7 @@ public class ResultScreenController : MonoBehaviour
 			ExplotionCoins.SetActive(value: true);
 			Bnt_GiftAction.transform.GetChild(0).GetComponent<Button>().interactable = true;
 		}
-		else if (typeGift == 2)
+		else if (typeGift == (int)ResultScreenRibbon.TYPE.CHARACTER)
 		{
 			if (firstInstall == 1)
 			{
@@ -1183,19 +1183,19 @@ public class ResultScreenController : MonoBehaviour
 		switch (achievementCount)
 		{
 		case 5:
-			SendAchievemnt("Novice collector");
+			SendAchievemnt(NOVICECOLLECTOR);
 			break;
 		case 10:
-			SendAchievemnt("Enthusiast collector");
+			SendAchievemnt(ENTHUSIASTCOLLECTOR);
 			break;
 		case 20:
-			SendAchievemnt("Skilled collector");
+			SendAchievemnt(SKILLEDCOLLECTOR);
 			break;
 		case 50:
-			SendAchievemnt("Intrepid collector");
+			SendAchievemnt(INTREPIDCOLLECTOR);
 			break;
 		case 100:
-			SendAchievemnt("Master collector");
+			SendAchievemnt(MASTERCOLLECTOR);
 			break;
 		}
 		PlayerPrefs.SetInt("AchievementCont", achievementCount);
@@ -1438,13 +1438,13 @@ public class ResultScreenController : MonoBehaviour
 	{
 		switch (state)
 		{
-		case 0:
+		case (int)MachineSounds.MachineLeverPull:
 			SoundsManager.obj.machineLeverPullSound();
 			break;
-		case 1:
+		case (int)MachineSounds.MachinePreparingPrize:
 			SoundsManager.obj.machinePreparingPrizeSound();
 			break;
-		case 2:
+		case (int)MachineSounds.MachineCapsuleOut:
 			SoundsManager.obj.machineCapsuleOutSound();
 			break;
 		}
