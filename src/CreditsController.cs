@@ -49,7 +49,7 @@ public class CreditsController : MonoBehaviour {
             (DEPEND_W2 == Width && DEPEND_H2 == Height) ||
             (DEPEND_W3 == Width && DEPEND_H3 == Height))
         {
-            Bnt_Back.transform.localPosition = new Vector3(10f, (float)-30f, 0);
+            Bnt_Back.transform.localPosition = new Vector3(10f, -30f, 0);
         }
     }
 

@@ -507,7 +507,7 @@ public class Game : MonoBehaviour {
         //
         Debug.Log ("[Game] Selected character found: " + _selChar);
 
-        GameObject hero = Instantiate (_selChar, _selChar.transform.position, _selChar.transform.rotation) as GameObject;
+        GameObject hero = Instantiate (_selChar, _selChar.transform.position, _selChar.transform.rotation);
         hero.transform.SetParent (Hero.obj.gameObject.transform);
         hero.transform.SetSiblingIndex (0); //[0] is Front Sprite
         //

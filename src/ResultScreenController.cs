@@ -371,7 +371,7 @@ public class ResultScreenController : MonoBehaviour
 		Pnl_SettingsAnim = Pnl_SettingsGO.GetComponent<Animator>();
 		int width = Screen.width;
 		int height = Screen.height;
-		if ((((float)width == DEPEND_W && (float)height == DEPEND_H) || ((float)width == DEPEND_W2 && (float)height == DEPEND_H2)) || ((float)width == DEPEND_W3 && (float)height == DEPEND_H3))
+		if ((width == DEPEND_W && height == DEPEND_H) || (width == DEPEND_W2 && height == DEPEND_H2) || (width == DEPEND_W3 && height == DEPEND_H3))
 		{
 			Pnl_SettingsAnim.SetBool("IdleX", value: true);
 			PixelLogo.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
@@ -583,8 +583,8 @@ public class ResultScreenController : MonoBehaviour
 			economySys.AddCoins(MessageList[idGift].transform.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Coins);
 			MessageList[idGift].transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().font = fontManager.CurrentFont;
 			MessageList[idGift].transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text = videoRewardR + " " + EpicTranslator.Translate("coins earned");
-			MessageList[idGift].transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Transform>().gameObject.SetActive(value: false);
-			MessageList[idGift].transform.GetChild(0).GetChild(1).GetComponent<Transform>().gameObject.SetActive(value: false);
+			MessageList[idGift].transform.GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(value: false);
+			MessageList[idGift].transform.GetChild(0).GetChild(1).gameObject.SetActive(value: false);
 			HideGift();
 		}
 		ChangeScore(economySys.GetTotalCoins());
@@ -681,7 +681,7 @@ public class ResultScreenController : MonoBehaviour
 			}
 			else if (child.GetChild(0).GetComponent<RibbonGiftController>().ResultSR.Type == ResultScreenRibbon.TYPE.TIMED && timedCoins < 0)
 			{
-				if (child.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Button>().interactable)
+				if (child.GetChild(0).GetChild(1).GetChild(0).GetComponent<Button>().interactable)
 				{
 					MessageList.Add(child.gameObject);
 					ribbonCount++;
@@ -753,9 +753,9 @@ public class ResultScreenController : MonoBehaviour
 			}
 			child.GetChild(0).GetChild(1).GetChild(0).GetComponent<Button>()
 				.interactable = false;
-			child.GetChild(0).GetChild(0).GetChild(1).GetComponent<Transform>()
+			child.GetChild(0).GetChild(0).GetChild(1)
 				.gameObject.SetActive(value: false);
-			child.GetChild(0).GetChild(1).GetComponent<Transform>()
+			child.GetChild(0).GetChild(1)
 				.gameObject.SetActive(value: false);
 			yield return new WaitForSeconds(1f);
 		}
@@ -1027,9 +1027,8 @@ public class ResultScreenController : MonoBehaviour
 			{
 				BackBtn.SetActive(value: true);
 			}
-			int sceneCountInBuildSettings = SceneManager.sceneCountInBuildSettings;
 			collSceneNames = new List<string>();
-			for (int i = 0; i < sceneCountInBuildSettings; i++)
+			for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
 			{
 				string scenePathByBuildIndex = SceneUtility.GetScenePathByBuildIndex(i);
 				string directoryName = Path.GetDirectoryName(scenePathByBuildIndex);
@@ -1316,7 +1315,7 @@ public class ResultScreenController : MonoBehaviour
 					{
 						if (!procesing)
 						{
-							StartCoroutine(nextMinute(characterRectTransform.transform));
+							StartCoroutine(nextMinute(characterRectTransform));
 						}
 					}
 					else
@@ -1383,7 +1382,7 @@ public class ResultScreenController : MonoBehaviour
 						.font = fontManager.CurrentFont;
 					characterRectTransform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Text>()
 						.text = EpicTranslator.Translate(RSRibbon.Message2);
-					characterRectTransform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Transform>()
+					characterRectTransform.GetChild(0).GetChild(0).GetChild(1)
 						.gameObject.SetActive(value: false);
 				}
 				characterRectTransform.SetParent(Pnl_Ribbon.transform);
