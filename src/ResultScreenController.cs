@@ -781,29 +781,29 @@ public class ResultScreenController : MonoBehaviour
 
 	private CrossPlatformNotification CreateNotification(long _fireAfterSec, eNotificationRepeatInterval _repeatInterval)
 	{
-		string text = EpicTranslator.Translate("Gift available!");
+		string title = EpicTranslator.Translate("Gift available!");
 		string alertBody = EpicTranslator.Translate("Touch Screen");
-		IDictionary dictionary = new Dictionary<string, string> { 
+		IDictionary userInfo = new Dictionary<string, string> { 
 		{
 			"data",
-			text
+			title
 		} };
 		CrossPlatformNotification.iOSSpecificProperties iOSProperties = new CrossPlatformNotification.iOSSpecificProperties
 		{
 			HasAction = true,
-			AlertAction = text
+			AlertAction = title
 		};
 		CrossPlatformNotification.AndroidSpecificProperties androidProperties = new CrossPlatformNotification.AndroidSpecificProperties
 		{
-			ContentTitle = text,
-			TickerText = text,
+			ContentTitle = title,
+			TickerText = title,
 			LargeIcon = string.Empty
 		};
 		CrossPlatformNotification result = new CrossPlatformNotification();
 		result.AlertBody = alertBody;
 		result.FireDate = DateTime.Now.AddSeconds(_fireAfterSec);
 		result.RepeatInterval = _repeatInterval;
-		result.UserInfo = dictionary;
+		result.UserInfo = userInfo;
 		result.SoundName = string.Empty;
 		result.iOSProperties = iOSProperties;
 		result.AndroidProperties = androidProperties;
