@@ -1,4 +1,4 @@
-// One test a job (../shared/design.md, "The jobs"), played through the example's scenes.
+// What a player can do, one test each, played through the example's scenes.
 using System;
 using System.Linq;
 using UnityEngine;
